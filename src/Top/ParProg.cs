@@ -9,7 +9,7 @@ namespace W10
         // ############################### Procedury #############################################################
         public static void OdczytStart()
         {
-            FolderTemp = Path.GetTempPath() + Application.ProductName + "\\";
+            FolderTemp = Path.GetTempPath() + Application.ProductName + Path.DirectorySeparatorChar;
             if (!System.IO.Directory.Exists(FolderTemp))
             {
                 Directory.CreateDirectory(FolderTemp);
