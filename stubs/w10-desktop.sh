@@ -10,7 +10,7 @@ set -eu
 mode=${1:-update}
 port=${W10_PORT:-8765}
 here=$(cd "$(dirname "$0")" && pwd)
-bin=${W10_BIN:-$here/../src/bin/Release/net48}
+bin=$here/../src/bin/Release/net48
 server=$(mktemp -d)
 mcs -out:"$server/W10Kasa-setup.exe" "$here/installer.cs"
 cp "$server/W10Kasa-setup.exe" "$server/W10Kasa-full.exe"
