@@ -25,8 +25,7 @@ namespace W10
             if (butAnuluj.Text == "Pobierz")
             {
                 akt_program = txtprogram.Text.Substring(0, 1).ToUpper() + txtprogram.Text.Substring(1);
-                string[] par2 = { akt_program, "", "update" };
-                parametry = par2;
+                parametry = new string[] { akt_program, "", "update" };
                 OdczytPoczatkowe();
             }
             else
