@@ -60,7 +60,7 @@ namespace W10
             {
                 byKey = System.Text.Encoding.UTF8.GetBytes(strEncrypt.Substring(0, 8));
                 DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-                inputByteArray = inputByteArray = Convert.FromBase64String(strText);
+                inputByteArray = Convert.FromBase64String(strText);
                 MemoryStream ms = new MemoryStream();
                 CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(byKey, IV), CryptoStreamMode.Write);
                 cs.Write(inputByteArray, 0, inputByteArray.Length);
